@@ -36,6 +36,7 @@ public class BankCutScene : MonoBehaviour {
 
     void ActiveControls() {
         ScriptManager Mgr = GameObject.Find("GameManager").GetComponent<ScriptManager>();
+        Mgr.Joystick.SetActive(true);
     } // func ends
 
     void ActiveTireRotation() {

@@ -52,8 +52,14 @@ public class GenerateObjects : MonoBehaviour {
         }           
     }
 
+    int triggerCount;
+
     void ChangeTriggers(GameObject enemy)
     {
         int c = 0;
+        if (triggers.Length == 0)
+            return;
+        c = triggerCount++ % triggers.Length;
+        enemy.GetComponent<Animator>().SetTrigger(triggers[c]);
     }
 }
