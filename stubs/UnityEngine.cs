@@ -190,6 +190,7 @@ namespace UnityEngine
         {
             bool was = ActiveInHierarchy;
             active = value;
+            Host.routines.RemoveAll(r => !r.owner.gameObject.ActiveInHierarchy);
             if (!was && ActiveInHierarchy)
                 foreach (MonoBehaviour b in GetComponentsInChildren<MonoBehaviour>().Where(b => b.awoken && b.enabled && b.gameObject.ActiveInHierarchy))
                     Host.Send(b, "OnEnable");
