@@ -19,7 +19,7 @@ public class GunfightLevel
         return o;
     }
 
-    // The game manager with its panels: the objective shown, the game UI and the end panels hidden.
+    // The game manager with its panels: the game UI and the end panels hidden.
     public static ScriptManager Manager(int totalKillCount = 1)
     {
         GameObject gm = Make("GameManager");
@@ -31,12 +31,6 @@ public class GunfightLevel
         manager.levelCompletePanel = Make("LevelComplete", active: false);
         manager.levelFailedPanel = Make("LevelFailed", active: false);
         manager.failedText = Make("FailedText", parent: manager.levelFailedPanel.transform).AddComponent<Text>();
-        ButtonControls buttons = gm.AddComponent<ButtonControls>();
-        buttons.GM = gm;
-        buttons.gameUIContainer = manager.gameUI;
-        buttons.pauseContainer = Make("Pause", active: false);
-        buttons.loadingImage = Make("Loading", active: false);
-        buttons.objectiveContainer = Make("Objective");
         return manager;
     }
 
@@ -57,7 +51,12 @@ public class GunfightLevel
     {
         manager = Manager(2);
         GameObject gm = manager.gameObject;
-        buttons = gm.GetComponent<ButtonControls>();
+        buttons = gm.AddComponent<ButtonControls>();
+        buttons.GM = gm;
+        buttons.gameUIContainer = manager.gameUI;
+        buttons.pauseContainer = Make("Pause", active: false);
+        buttons.loadingImage = Make("Loading", active: false);
+        buttons.objectiveContainer = Make("Objective");
         manager.player = player = Player();
 
         mainCamera = Make("MainCamera", tag: "MainCamera");
