@@ -30,7 +30,7 @@ namespace UnityEngine
             public int frame;
         }
 
-        // A new, empty scene named sceneName: no objects, the clock at zero, time running, no saved preferences.
+        // A new, empty scene of that name: no objects, the clock at zero, time running, no saved preferences.
         public static void Reset(string scene = "Game")
         {
             LoadScene(scene);
