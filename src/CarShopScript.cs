@@ -20,7 +20,7 @@ public class CarShopScript : MonoBehaviour {
     }
 
 	public void RefreshUpgrades() {
-		for (int i = 1; i <= playerUpgrades.Length; i++)
+		for (int i = 0; i < playerUpgrades.Length; i++)
 		{
 			bool playerUpgraded = PlayerPrefs.GetInt("UpgradedPlayer" + i, 0) > 0;
 			bool weaponUpgraded = PlayerPrefs.GetInt("UpgradedWeapon" + i, 0) > 0;

@@ -158,6 +158,8 @@ public class MenuTests : SceneTest
         Assert.Equal("50", shop.coinsText.text);
         Assert.False(shop.playerUpgrades[2].transform.GetChild(0).gameObject.activeSelf);
         Assert.True(shop.playerUpgrades[2].transform.GetChild(1).gameObject.activeSelf);
+        shop.UnlockCar("0 50");
+        Assert.True(shop.playerUpgrades[0].transform.GetChild(1).gameObject.activeSelf);
 
         shop.OpenRespectiveInventory(false);
         Assert.True(shop.weapons[0].activeSelf && shop.weaponUpgrades[0].activeSelf);
