@@ -59,7 +59,8 @@ public class HealthScript : MonoBehaviour {
         dead = true;
 
         ApplyExplosionForce();
-        levelnumber.LevelFailed();
+        if (isPlayer)
+            levelnumber.LevelFailed();
     }
 
     public void ApplyDamage(float damageAmt)

@@ -152,16 +152,28 @@ public class VehicleTests : SceneTest
     }
 
     [Fact]
-    public void CarBlastsOnceAtNoHealthAndTheLevelFails()
+    public void CarBlastsOnceAtNoHealthAndOnlyThePlayersCarFailsTheLevel()
     {
         ScriptManager manager = Manager();
-        GameObject car = Make("Car");
-        car.AddComponent<Rigidbody>().isKinematic = true;
-        HealthScript health = car.AddComponent<HealthScript>();
-        health.GM = manager.gameObject;
-        health.healthBar = Make("CarHealthBar").AddComponent<Slider>();
-        health.explosionFx = Make("Explosion", new Vector3(0, -100, 0));
-        health.explosionFxSound = Make("ExplosionSound", new Vector3(0, -100, 0));
+        GameObject car = null;
+        HealthScript Car(bool isPlayer)
+        {
+            car = Make("Car");
+            car.AddComponent<Rigidbody>().isKinematic = true;
+            HealthScript carHealth = car.AddComponent<HealthScript>();
+            carHealth.isPlayer = isPlayer;
+            carHealth.GM = manager.gameObject;
+            carHealth.healthBar = Make("CarHealthBar").AddComponent<Slider>();
+            carHealth.explosionFx = Make("Explosion", new Vector3(0, -100, 0));
+            carHealth.explosionFxSound = Make("ExplosionSound", new Vector3(0, -100, 0));
+            return carHealth;
+        }
+        HealthScript robbersCar = Car(false);
+        robbersCar.ApplyDamage(100);
+        Assert.True(robbersCar.dead);
+        Assert.False(manager.levelfailed);
+
+        HealthScript health = Car(true);
         health.ApplyDamage(40);
         Assert.Equal(0.6f, health.healthBar.value, 3);
         Assert.False(health.dead || manager.levelfailed);
