@@ -79,6 +79,9 @@ public class DamagingScript : MonoBehaviour {
 
     void ApplyDamage(float health)
     {
+        if (dead)
+            return;
+
         if (GetComponent<Animator>().enabled == true)
             GetComponent<Animator>().enabled = false;
 
@@ -91,7 +94,7 @@ public class DamagingScript : MonoBehaviour {
         {
             mgr.LevelComplete();
         }
-        else if (Vector3.Distance(transform.position, otherMember.transform.position) < 10f)
+        else if (otherMember && Vector3.Distance(transform.position, otherMember.transform.position) < 10f)
         {
             var script = otherMember.GetComponent<DamagingScript>();
             script.run = true;

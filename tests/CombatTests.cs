@@ -272,10 +272,12 @@ public class CombatTests : SceneTest
         Assert.True(carrier.transform.position.z > 6);
 
         carrier.SendMessage("ApplyDamage", 100f);
+        carrier.SendMessage("ApplyDamage", 100f);
         Assert.False(carrier.GetComponent<Animator>().enabled);
         Assert.False(carrier.transform.GetChild(0).GetComponent<Rigidbody>().isKinematic);
         Assert.False(carrier.transform.GetChild(0).GetComponent<BoxCollider>().isTrigger);
         Assert.Equal(1, manager.killCount);
+        Assert.False(manager.levelcomplete);
         Assert.True(taker.run);
         Host.Frame();
         Assert.True(taker.GetComponent<Animator>().GetBool("run"));
