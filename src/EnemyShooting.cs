@@ -83,7 +83,7 @@ public class EnemyShooting : MonoBehaviour {
         playerDie = target.GetComponent<PlayerHealth>().die;
         var scr = GameManager.GetComponent<ScriptManager>();
        
-        if (CheckTarget() && !die && !playerDie && (!scr.levelcomplete || !scr.levelfailed))
+        if (CheckTarget() && !die && !playerDie && (!scr.levelcomplete && !scr.levelfailed))
         {
             if (!anim.GetBool("run_rifle"))
             {

@@ -58,9 +58,18 @@ public class CombatTests : SceneTest
     }
 
     [Fact]
-    public void PlayerDiesAtNoHealthAndTheLevelFails()
+    public void PlayerDiesAtNoHealthAndTheLevelFails_EnemiesHoldFireOnceItEnds()
     {
         GunfightLevel level = Gunfight(At(0, 10));
+        Host.Play(4);
+        level.manager.LevelComplete();
+        float healthAtEnd = level.player.GetComponent<PlayerHealth>().health;
+        Host.Play(3);
+        Assert.True(healthAtEnd < 100);
+        Assert.Equal(healthAtEnd, level.player.GetComponent<PlayerHealth>().health);
+
+        Host.Reset();
+        level = Gunfight(At(0, 10));
         level.player.SendMessage("ApplyDamage", 60f);
         Assert.False(level.player.GetComponent<PlayerHealth>().die || level.manager.levelfailed);
         level.player.SendMessage("ApplyDamage", 40f);
