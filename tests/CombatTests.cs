@@ -64,8 +64,8 @@ public class CombatTests : SceneTest
         Host.Play(4);
         level.manager.LevelComplete();
         float healthAtEnd = level.player.GetComponent<PlayerHealth>().health;
-        Host.Play(3);
         Assert.True(healthAtEnd < 100);
+        Host.Play(3);
         Assert.Equal(healthAtEnd, level.player.GetComponent<PlayerHealth>().health);
 
         Host.Reset();

@@ -155,10 +155,9 @@ public class VehicleTests : SceneTest
     public void CarBlastsOnceAtNoHealthAndOnlyThePlayersCarFailsTheLevel()
     {
         ScriptManager manager = Manager();
-        GameObject car = null;
         HealthScript Car(bool isPlayer)
         {
-            car = Make("Car");
+            GameObject car = Make("Car");
             car.AddComponent<Rigidbody>().isKinematic = true;
             HealthScript carHealth = car.AddComponent<HealthScript>();
             carHealth.isPlayer = isPlayer;
@@ -174,6 +173,7 @@ public class VehicleTests : SceneTest
         Assert.False(manager.levelfailed);
 
         HealthScript health = Car(true);
+        GameObject car = health.gameObject;
         health.ApplyDamage(40);
         Assert.Equal(0.6f, health.healthBar.value, 3);
         Assert.False(health.dead || manager.levelfailed);
