@@ -65,7 +65,7 @@ public class BankCutScene : MonoBehaviour {
     }
 
     void Fade() {
-        GameObject objTemp = Instantiate(fadeObj, transform.position, transform.rotation) as GameObject;
+        GameObject objTemp = Instantiate(fadeObj, transform.position, transform.rotation);
         Destroy(objTemp, 2f);
     }
     #endregion

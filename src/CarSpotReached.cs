@@ -39,7 +39,7 @@ public class CarSpotReached : MonoBehaviour {
 
     void Fade()
     {
-        GameObject objTemp = Instantiate(fadeObj, transform.position, transform.rotation) as GameObject;
+        GameObject objTemp = Instantiate(fadeObj, transform.position, transform.rotation);
         Destroy(objTemp, 2f);
     }
     #endregion

@@ -63,7 +63,7 @@ public class CheckEnemyCarDistance : MonoBehaviour {
 
     void Fade()
     {
-        GameObject objTemp = Instantiate(fadeObj.gameObject, transform.position, transform.rotation) as GameObject;
+        GameObject objTemp = Instantiate(fadeObj.gameObject, transform.position, transform.rotation);
         Destroy(objTemp, 2f);
     }
     #endregion

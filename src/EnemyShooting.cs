@@ -152,7 +152,7 @@ public class EnemyShooting : MonoBehaviour {
 
     void InstantiatePrefab(GameObject prefab, Transform origin,Vector3 direction)
     {
-        GameObject obj = Instantiate(prefab, origin.position, prefab.transform.rotation) as GameObject;
+        GameObject obj = Instantiate(prefab, origin.position, prefab.transform.rotation);
         if (obj.GetComponent<Rigidbody>())
         {
             obj.GetComponent<Rigidbody>().AddForce(direction*bulletForce, ForceMode.Impulse);

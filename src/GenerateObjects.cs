@@ -25,7 +25,7 @@ public class GenerateObjects : MonoBehaviour {
         for (int i = 0; i < spawnPoints.Length; i++)
         {
             Vector3 position = spawnPoints[i].position;
-            GameObject obj = Instantiate(ObjectToGenerate, position, spawnPoints[i].rotation) as GameObject;
+            GameObject obj = Instantiate(ObjectToGenerate, position, spawnPoints[i].rotation);
             obj.SetActive(true);
             if (obj.GetComponent<PoliceHitting>())
             {
