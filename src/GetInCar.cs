@@ -10,8 +10,8 @@ public class GetInCar : MonoBehaviour {
 
 	void OnTriggerEnter(Collider other){
 
-		ScriptManager levelnumber = GameObject.Find("GameManager").GetComponent<ScriptManager> ();
-		if (other.CompareTag("Player") && levelnumber.level.Equals(10)) {
+		ScriptManager mgr = GameObject.Find("GameManager").GetComponent<ScriptManager> ();
+		if (other.CompareTag("Player") && mgr.level.Equals(10)) {
 			GetIn ();
 		}
 	}

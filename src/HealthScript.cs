@@ -54,13 +54,13 @@ public class HealthScript : MonoBehaviour {
     {
         if (dead)
             return;
-        ScriptManager levelnumber = GM.GetComponent<ScriptManager>();
+        ScriptManager mgr = GM.GetComponent<ScriptManager>();
 
         dead = true;
 
         ApplyExplosionForce();
         if (isPlayer)
-            levelnumber.LevelFailed();
+            mgr.LevelFailed();
     }
 
     public void ApplyDamage(float damageAmt)
