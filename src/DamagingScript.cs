@@ -77,7 +77,7 @@ public class DamagingScript : MonoBehaviour {
         isChanged = false;
     }
 
-    void ApplyDamage(float health)
+    void ApplyDamage(float damage)
     {
         if (dead)
             return;

@@ -115,13 +115,13 @@ public class EnemyShooting : MonoBehaviour {
 
     void Shoot()
     {        
-        var A = target.position - transform.position;
+        var direction = target.position - transform.position;
         Vector3 origin = rayOrigin.position;
         RaycastHit hit;
-        if (Physics.Raycast(origin, A, out hit, 100))
+        if (Physics.Raycast(origin, direction, out hit, 100))
         {
             transform.LookAt(target);
-            Debug.DrawRay(origin, A);
+            Debug.DrawRay(origin, direction);
 
             if (hit.transform.CompareTag("Player"))
             {
