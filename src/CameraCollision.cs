@@ -26,10 +26,10 @@ public class CameraCollision : MonoBehaviour
         {
             return;
         }
-        Vector3 fwrd = player.transform.TransformDirection(Vector3.back);
-        if (Physics.Raycast(player.transform.position + new Vector3(0, 2f, 0), fwrd, out hitInfo, 4.5f))
+        Vector3 backward = player.transform.TransformDirection(Vector3.back);
+        if (Physics.Raycast(player.transform.position + new Vector3(0, 2f, 0), backward, out hitInfo, 4.5f))
         {
-            Debug.DrawRay(player.transform.position + new Vector3(0, 2f, 0), fwrd);
+            Debug.DrawRay(player.transform.position + new Vector3(0, 2f, 0), backward);
             if (!hitInfo.transform.gameObject.tag.Equals("wall") && !hitInfo.transform.tag.Equals("Player"))
             {
                 return;
