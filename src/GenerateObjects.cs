@@ -56,10 +56,9 @@ public class GenerateObjects : MonoBehaviour {
 
     void ChangeTriggers(GameObject enemy)
     {
-        int c = 0;
         if (triggers.Length == 0)
             return;
-        c = triggerCount++ % triggers.Length;
+        int c = triggerCount++ % triggers.Length;
         enemy.GetComponent<Animator>().SetTrigger(triggers[c]);
     }
 }
