@@ -21,7 +21,7 @@ public class GenerateObjects : MonoBehaviour {
 
     void GenerateObject()
     {
-        int c = 0;
+        int parentIndex = 0;
         for (int i = 0; i < spawnPoints.Length; i++)
         {
             Vector3 position = spawnPoints[i].position;
@@ -38,10 +38,10 @@ public class GenerateObjects : MonoBehaviour {
             if (canChangeParent)
             {
                 obj.GetComponent<UnityEngine.AI.NavMeshAgent>().baseOffset = .62f;
-                obj.transform.parent = parentObject[c];
+                obj.transform.parent = parentObject[parentIndex];
                 if (i == 1)
                 {
-                    c++;
+                    parentIndex++;
                 }
                 obj.GetComponent<UnityEngine.AI.NavMeshAgent>().enabled = false;
             }
@@ -58,7 +58,7 @@ public class GenerateObjects : MonoBehaviour {
     {
         if (triggers.Length == 0)
             return;
-        int c = triggerCount++ % triggers.Length;
-        enemy.GetComponent<Animator>().SetTrigger(triggers[c]);
+        int triggerIndex = triggerCount++ % triggers.Length;
+        enemy.GetComponent<Animator>().SetTrigger(triggers[triggerIndex]);
     }
 }
