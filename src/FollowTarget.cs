@@ -32,7 +32,7 @@ public class FollowTarget : MonoBehaviour {
             }
             Target = mgr.destinations[0];
             destinationLight.transform.position = mgr.destinations[0].position;
-            destinationLight.gameObject.SetActive(Target.gameObject.activeSelf);
+            destinationLight.SetActive(Target.gameObject.activeSelf);
         }
         else
         {

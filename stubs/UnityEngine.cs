@@ -181,7 +181,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         internal bool ActiveInHierarchy => active && (transform.parent == null || transform.parent.gameObject.ActiveInHierarchy);
 
